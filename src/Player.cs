@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// Gravity is applied by hand in Fall through gravityScale; the Rigidbody2D gravityScale is only
-/// set to 1 in OnDie.
+/// set to 1 in OnDie, and back to 0 in Reset.
 /// </summary>
 public class Player : MonoBehaviour {
 
@@ -91,6 +91,7 @@ public class Player : MonoBehaviour {
 
 		ghost.SetActive(false);
 		myRigidbody2d.velocity = Vector2.zero;
+		myRigidbody2d.gravityScale = 0;
 		myTransform.position = originPosPlayer;
 		myTransform.eulerAngles = new Vector3(0 , 0 , 0);
 		isDie = false;

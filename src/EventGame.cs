@@ -1,0 +1,10 @@
+public enum EventGame
+{
+    Normal,
+    UFOIn,
+    UFOOut,
+    MeteorIn,
+    MeteorOut,
+    EnemyIn,
+    EnemyOut
+}

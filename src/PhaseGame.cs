@@ -1,0 +1,9 @@
+public enum PhaseGame
+{
+    MainMenu,
+    Pregame,
+    Ingame,
+    GameOver,
+    ExitGame,
+    Purchase
+}
