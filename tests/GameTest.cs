@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using Chartboost;
 using UnityEngine;
@@ -35,6 +36,7 @@ public abstract class GameTest : IDisposable
 	protected static GameManager game => GameManager.Instance;
 	protected float birdY => scene.player.transform.position.y;
 	protected string Log => log.ToString();
+	protected float groundX => scene.ground.transform.Cast<Transform>().First().position.x;
 
 	protected void Start()
 	{

@@ -16,10 +16,9 @@ public class JobTests : GameTest
 		Assert.True(scene.mainMenu.activeSelf);
 		Assert.Equal(7, GameData.Instance.playerData.bestScore);
 		Assert.Equal(!removedAds, scene.removeAdsButton.activeSelf);
-		Transform piece = scene.ground.transform.Cast<Transform>().First();
-		float x = piece.position.x;
+		float x = groundX;
 		Do("wait 10");
-		Assert.Equal(x - 10 * 3 * 0.02f, piece.position.x, 3);
+		Assert.Equal(x - 10 * 3 * 0.02f, groundX, 3);
 	}
 
 	[Fact]
@@ -41,6 +40,9 @@ public class JobTests : GameTest
 		Assert.Equal(1, birdY, 3);
 		Do("tap", "wait 150", "click ToMainMenu");
 		Assert.Equal(PhaseGame.MainMenu, game.phaseGame);
+		float x = groundX;
+		Do("wait 1");
+		Assert.True(groundX < x);
 		Do("key Escape", "click ExitGame");
 		Assert.True(Engine.quit);
 	}
@@ -113,6 +115,9 @@ public class JobTests : GameTest
 		Play();
 		Fly(600, () => game.score == 2);
 		Do("wait 200");
+		float x = groundX;
+		Do("wait 1");
+		Assert.Equal(x, groundX);
 		Assert.True(scene.gameOverElement.medalHappy.activeSelf);
 		Assert.True(scene.gameOverElement.newScore.gameObject.activeSelf);
 		Assert.Equal("2", scene.gameOverElement.bestScore.text);
