@@ -8,7 +8,7 @@ using UnityEngine;
 public class Scene
 {
 	public const int groundLayer = 8;
-	public static readonly string[] sounds = { "Flap", "Hit", "Laser", "UFO-Flyin", "UFO-Flyout", "Comet", "Button" };
+	static readonly string[] sounds = { "Flap", "Hit", "Laser", "UFO-Flyin", "UFO-Flyout", "Comet", "Button" };
 
 	GameObject root;
 	public Player player;
@@ -175,6 +175,7 @@ public class Scene
 		s.Button(s.mainMenu, "ToPregame");
 		s.removeAdsButton = s.Button(s.mainMenu, "RemoveAds");
 		s.Button(s.mainMenu, "MoreGame");
+		s.Button(s.mainMenu, "ToExitGame");
 		s.preGame = s.Panel("PreGame", false);
 		s.Button(s.preGame, "ToInGame", true);
 		s.inGame = s.Panel("InGame", false);
