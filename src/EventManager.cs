@@ -7,7 +7,7 @@ public class EventManager : MonoBehaviour {
     public EventGame state = EventGame.Normal;
     public Animator meteor,ufo,enemy;
     public SpriteRenderer lightufo;
-    Vector3 originPosUFO,originOsMeteor;
+    Vector3 originPosUFO,originOsMeteor,originPosCamera;
 
 	// Use this for initialization
 	void Start () 
@@ -16,6 +16,7 @@ public class EventManager : MonoBehaviour {
 
         originPosUFO = ufo.gameObject.transform.position;
         originOsMeteor = meteor.gameObject.transform.position;
+        originPosCamera = Camera.main.transform.position;
 
         ufo.gameObject.SetActive(false);
         meteor.gameObject.SetActive(false);
@@ -47,6 +48,7 @@ public class EventManager : MonoBehaviour {
 
             StopCoroutine("DelayChangeGravity");
             StopCoroutine("EarthShake");
+            Camera.main.transform.position = originPosCamera;
         }
         else if (state == EventGame.UFOIn)
         {
@@ -77,6 +79,7 @@ public class EventManager : MonoBehaviour {
             meteor.gameObject.transform.position = originOsMeteor;
             meteor.gameObject.SetActive(false);
             StopCoroutine("EarthShake");
+            Camera.main.transform.position = originPosCamera;
         }
         else if (state == EventGame.EnemyIn)
         {
@@ -113,7 +116,7 @@ public class EventManager : MonoBehaviour {
 
         while (true)
         {
-            Vector3 originalCameraPosition = Random.insideUnitCircle * 0.1f;
+            Vector3 originalCameraPosition = originPosCamera + (Vector3)(Random.insideUnitCircle * 0.1f);
             mainCamera.transform.position = originalCameraPosition;
 
             Vector3 pos = originalCameraPosition;

@@ -44,7 +44,7 @@ public class JalnovexChartboost : MonoBehaviour
     [SerializeField]
     private bool isUseChance;
     [SerializeField, Range(0, 1)]
-    private float adsChance = 60f;
+    private float adsChance = 0.6f;
 
     private Action<bool> AdsCallback;
     private Action<bool> MoreAppsCallback;
@@ -313,6 +313,15 @@ public class JalnovexChartboost : MonoBehaviour
         CBBinding.pause(paused);
     }
 
+    void OnEnable()
+    {
+        // Brings the binding back after OnDisable tore it down; the first start is left to Start.
+        if (isInit)
+        {
+            CBBinding.init(chartboostAppID, chartboostAppSignature);
+        }
+    }
+
     void OnDisable()
     {
         // Tears down the Chartboost binding whenever this component is disabled.
@@ -332,12 +341,19 @@ public class JalnovexChartboost : MonoBehaviour
     }
     void OnDestroy()
     {
+        CBManager.didFailToLoadInterstitialEvent -= OnAdsLoadFailedEvent;
+        CBManager.didFailToLoadMoreAppsEvent -= OnMoreAppsLoadFailedEvent;
+        CBManager.didClickInterstitialEvent -= OnAdsClickEvent;
+        CBManager.didClickMoreAppsEvent -= OnMoreAppsClickEvent;
         CBManager.didCloseInterstitialEvent -= OnAdsCloseEvent;
         CBManager.didCloseMoreAppsEvent -= OnMoreAppsCloseEvent;
         CBManager.didCacheInterstitialEvent -= OnAdsCache;
         CBManager.didCacheMoreAppsEvent -= OnMoreAppsCache;
 
         isInit = false;
-        _instance = null;
+        if (_instance == this)
+        {
+            _instance = null;
+        }
     }
 }

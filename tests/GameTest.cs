@@ -26,9 +26,6 @@ public abstract class GameTest : IDisposable
 		GoogleIAB.pay = false;
 		GoogleIAB.owned.Clear();
 		CBBinding.failLoads = false;
-		// JalnovexChartboost's OnDestroy leaves these subscribed, so an earlier test's wrapper would answer too.
-		CBManager.didFailToLoadInterstitialEvent = null;
-		CBManager.didFailToLoadMoreAppsEvent = null;
 	}
 
 	public void Dispose() => Console.SetOut(console);

@@ -243,6 +243,10 @@ public class RuleTests : GameTest
 		Assert.False(ads.isCacheAds);
 		ads.ForceCache();
 		Assert.Equal(before + 8, Count("Chartboost|cacheInterstitial"));
+		// A destroyed wrapper, as on a scene change, no longer answers a failed load.
+		Object.Destroy(ads.gameObject);
+		CBBinding.cacheInterstitial(null);
+		Assert.Equal(before + 9, Count("Chartboost|cacheInterstitial"));
 	}
 
 	int Count(string line) => Log.Split('\n').Count(l => l.Trim() == line);
