@@ -7,7 +7,7 @@ public class EventManager : MonoBehaviour {
     public EventGame state = EventGame.Normal;
     public Animator meteor,ufo,enemy;
     public SpriteRenderer lightufo;
-    Vector3 originPosUFO,originOsMeteor,originPosCamera;
+    Vector3 originPosUFO,originPosMeteor,originPosCamera;
 
 	// Use this for initialization
 	void Start () 
@@ -15,7 +15,7 @@ public class EventManager : MonoBehaviour {
         instance = this;
 
         originPosUFO = ufo.gameObject.transform.position;
-        originOsMeteor = meteor.gameObject.transform.position;
+        originPosMeteor = meteor.gameObject.transform.position;
         originPosCamera = Camera.main.transform.position;
 
         ufo.gameObject.SetActive(false);
@@ -40,7 +40,7 @@ public class EventManager : MonoBehaviour {
 
         if (state == EventGame.Normal)
         {
-            meteor.gameObject.transform.position = originOsMeteor;
+            meteor.gameObject.transform.position = originPosMeteor;
             ufo.gameObject.SetActive(false);
             meteor.gameObject.SetActive(false);
             enemy.gameObject.SetActive(false);
@@ -76,7 +76,7 @@ public class EventManager : MonoBehaviour {
         }
         else if (state == EventGame.MeteorOut)
         {
-            meteor.gameObject.transform.position = originOsMeteor;
+            meteor.gameObject.transform.position = originPosMeteor;
             meteor.gameObject.SetActive(false);
             StopCoroutine("EarthShake");
             Camera.main.transform.position = originPosCamera;
@@ -116,10 +116,10 @@ public class EventManager : MonoBehaviour {
 
         while (true)
         {
-            Vector3 originalCameraPosition = originPosCamera + (Vector3)(Random.insideUnitCircle * 0.1f);
-            mainCamera.transform.position = originalCameraPosition;
+            Vector3 shakePosition = originPosCamera + (Vector3)(Random.insideUnitCircle * 0.1f);
+            mainCamera.transform.position = shakePosition;
 
-            Vector3 pos = originalCameraPosition;
+            Vector3 pos = shakePosition;
             pos.z = -10;
             mainCamera.transform.position = pos;
 

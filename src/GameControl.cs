@@ -5,7 +5,7 @@ using UnityEngine;
 public class GameControl : MonoBehaviour
 {
     public static GameControl Instance;
-    public bool isInint { get; private set; }
+    public bool isInit { get; private set; }
 
     void Awake()
     {
@@ -22,7 +22,7 @@ public class GameControl : MonoBehaviour
             yield return null;
         }
         JalnovexChartboost.Instance.ForceCache();
-        isInint = true;
+        isInit = true;
     }
 
     public void ChartboostsShowAdsInGame(Action<bool> callback)

@@ -33,7 +33,7 @@ public class UIManager : MonoBehaviour {
         // Checks once per frame until GameManager exists and GameControl reports init.
         while (true)
         {
-            if (GameManager.Instance && GameControl.Instance.isInint)
+            if (GameManager.Instance && GameControl.Instance.isInit)
             {
                 gameManager = GameManager.Instance;
                 break;
@@ -183,10 +183,10 @@ public class UIManager : MonoBehaviour {
     public void ToGameOver()
     {
         // Unlike the other transitions, this one is not blocked by isAnimate.
-        StartCoroutine("DelayShowGamOver");
+        StartCoroutine("DelayShowGameOver");
     }
 
-    IEnumerator DelayShowGamOver()
+    IEnumerator DelayShowGameOver()
     {
         Player player = GameManager.Instance.player;
         while (true)
