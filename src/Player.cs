@@ -81,7 +81,7 @@ public class Player : MonoBehaviour {
 
 		// Velocity is cleared before the push so every tap gives the same lift however fast the
 		// bird was falling.
-		myRigidbody2d.velocity = new Vector2(0 , 0);
+		myRigidbody2d.velocity = Vector2.zero;
 		myRigidbody2d.AddForce(new Vector2(0, force));
 		// Velocity is still zero here unless the physics step ran, so this usually gives no tilt.
 		myTransform.rotation =Quaternion.RotateTowards(Quaternion.Euler(0, 0, 0), Quaternion.Euler(0, 0, 90), myRigidbody2d.velocity.y);
@@ -93,7 +93,7 @@ public class Player : MonoBehaviour {
 		myRigidbody2d.velocity = Vector2.zero;
 		myRigidbody2d.gravityScale = 0;
 		myTransform.position = originPosPlayer;
-		myTransform.eulerAngles = new Vector3(0 , 0 , 0);
+		myTransform.eulerAngles = Vector3.zero;
 		isDie = false;
 		particleSmoke.SetActive(false);
 		gravityScale = originGravityScale;
@@ -107,7 +107,7 @@ public class Player : MonoBehaviour {
 	void OnDie(){
 		isDie = true;
 		myRigidbody2d.gravityScale = 1.0f;
-		myTransform.rotation = new Quaternion(0, 0, 0, 1);
+		myTransform.rotation = Quaternion.identity;
 		GameManager.Instance.ChangeState(PhaseGame.GameOver);
 		if(EventManager.instance.state == EventGame.UFOIn){
 			EventManager.instance.ChangeState(EventGame.UFOOut);
