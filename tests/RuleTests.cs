@@ -4,7 +4,7 @@ using Chartboost;
 using UnityEngine;
 using Xunit;
 
-/// <summary>The rules that the jobs rest on: their branches and error paths.</summary>
+/// <summary>The rules that the features rest on: their branches and error paths.</summary>
 public class RuleTests : GameTest
 {
 	[Theory]

@@ -2,8 +2,8 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>One test for each job of the game, through the host's scene and commands.</summary>
-public class JobTests : GameTest
+/// <summary>One test for each feature of the game, through the host's scene and commands.</summary>
+public class FeatureTests : GameTest
 {
 	[Theory]
 	[InlineData(false)]
